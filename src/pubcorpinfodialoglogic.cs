@@ -246,12 +246,12 @@ namespace Lorrolor.PubData.PubCorpInfo
 						case OperationMode.Add:
 							result = service.Add(DataEntity);
 							break;
-						case OperationMode.Edit:
+						case OperationMode.Update:
 							result = service.Update(DataEntity);
 							break;
 					 }
                      // Result is set before closing so the caller can read it once the dialog
-                     // closes; in a mode other than Add or Edit it stays null.
+                     // closes; in a mode other than Add or Update it stays null.
                      this.Result = result;
                      if(sender != null)
                      {

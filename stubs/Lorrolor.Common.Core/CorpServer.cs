@@ -19,6 +19,12 @@ namespace Lorrolor.Common.Core
         public static string Handle(int function, string request)
         {
             JObject data = JToken.Parse(request) as JObject ?? new JObject();
+            // Whole numbers are kept as integers, as the server's numeric columns give them back
+            // ("5", not "5.0").
+            foreach (JValue value in data.PropertyValues().OfType<JValue>().Where(v => v.Type == JTokenType.Float && (double)v % 1 == 0).ToList())
+            {
+                value.Value = (long)(double)value;
+            }
             int id = (int?)data["corp_id"] ?? 0;
             JObject record;
             lock (records)

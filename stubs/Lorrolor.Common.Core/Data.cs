@@ -126,11 +126,11 @@ namespace Lorrolor.Common.Core
         }
 
         /// <summary>
-        /// The item whose Value is the value as invariant text (1m and 1.0m give "1"), else null.
+        /// The item whose Value is the value as invariant text (1m gives "1"), else null.
         /// </summary>
         public static SelectItem Get(IEnumerable<SelectItem> items, object value)
         {
-            string text = value is decimal ? ((decimal)value).ToString("G29", CultureInfo.InvariantCulture) : System.Convert.ToString(value, CultureInfo.InvariantCulture);
+            string text = System.Convert.ToString(value, CultureInfo.InvariantCulture);
             return items.FirstOrDefault(i => i.Value == text);
         }
     }

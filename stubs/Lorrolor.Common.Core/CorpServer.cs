@@ -39,7 +39,7 @@ namespace Lorrolor.Common.Core
                         records[id] = data;
                         return Answer(0, null);
                     case 5191002:
-                        return Query(data);
+                        return Query(data, id);
                     case 5191003:
                         return records.TryGetValue(id, out record) ? record.ToString() : new JObject(new JProperty("corp_id", 0)).ToString();
                     case 5191004:
@@ -61,11 +61,10 @@ namespace Lorrolor.Common.Core
         /// The records matching every filter, ordered by corp_id, from begin_row taking fetch_rows.
         /// isvalid 0 means all, -1 stopped, 1 enabled; corp_id and corp_nodeid filter when not 0.
         /// </summary>
-        private static string Query(JObject data)
+        private static string Query(JObject data, int corpId)
         {
             string name = (string)data["corp_name"] ?? string.Empty;
             int isvalid = (int?)data["isvalid"] ?? 0;
-            int corpId = (int?)data["corp_id"] ?? 0;
             int nodeId = (int?)data["corp_nodeid"] ?? 0;
             List<JObject> matches = records.Values.Where(r =>
                 ((string)r["corp_name"] ?? string.Empty).Contains(name)

@@ -1,6 +1,5 @@
 namespace Lorrolor.PubData.PubCorpInfo.Tests
 {
-    using System;
     using TORREBEX.WPF.Core;
     using Xunit;
 

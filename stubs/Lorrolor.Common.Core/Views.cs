@@ -150,12 +150,12 @@ namespace Lorrolor.Common.Core
                 {
                     binding.Converter = new ValueConverter(Activator.CreateInstance(column.Properties.ConverterType));
                 }
-                Style style = new Style(typeof(TextBlock));
+                DataGridTextColumn gridColumn = new DataGridTextColumn { Header = column.Properties.Caption, Width = column.Properties.Width, Binding = binding };
                 if (column.Properties.Alignment == CellAlignment.Center)
                 {
-                    style.Setters.Add(new Setter(TextBlock.TextAlignmentProperty, TextAlignment.Center));
+                    gridColumn.ElementStyle = new Style(typeof(TextBlock)) { Setters = { new Setter(TextBlock.TextAlignmentProperty, TextAlignment.Center) } };
                 }
-                grid.Columns.Add(new DataGridTextColumn { Header = column.Properties.Caption, Width = column.Properties.Width, Binding = binding, ElementStyle = style });
+                grid.Columns.Add(gridColumn);
             }
             Bind(grid, ItemsControl.ItemsSourceProperty, "GridItemsSource");
             Bind(grid, Selector.SelectedItemProperty, "GridSelected");

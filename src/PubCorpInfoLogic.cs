@@ -417,10 +417,10 @@ namespace Lorrolor.PubData.PubCorpInfo
                     validcode = 1;
                 }
 
-                // A non-integer company or node number ends the query with no result, so the grid
-                // keeps its previous rows and no message is shown.
-                if ((!string.IsNullOrEmpty(CorpId.GetValue()) && !Regex.IsMatch(CorpId.GetValue(), @"^[+-]?[0-9]\d*$"))
-                     || (!string.IsNullOrEmpty(CorpNodeId.GetValue()) && !Regex.IsMatch(CorpNodeId.GetValue(), @"^[+-]?[0-9]\d*$")))
+                // A company or node number that is not an integer, or too big for Int32, ends the
+                // query with no result, so the grid keeps its previous rows and no message is shown.
+                if ((!string.IsNullOrEmpty(CorpId.GetValue()) && (!Regex.IsMatch(CorpId.GetValue(), @"^[+-]?[0-9]\d*$") || !int.TryParse(CorpId.GetValue(), out _)))
+                     || (!string.IsNullOrEmpty(CorpNodeId.GetValue()) && (!Regex.IsMatch(CorpNodeId.GetValue(), @"^[+-]?[0-9]\d*$") || !int.TryParse(CorpNodeId.GetValue(), out _))))
                     return;
 
 

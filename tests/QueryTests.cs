@@ -1,6 +1,8 @@
 namespace Lorrolor.PubData.PubCorpInfo.Tests
 {
+    using System;
     using System.Linq;
+    using System.Threading;
     using System.Threading.Tasks;
     using TORREBEX.WPF.Core;
     using Xunit;
@@ -29,10 +31,42 @@ namespace Lorrolor.PubData.PubCorpInfo.Tests
 
         private static async Task Run(PubCorpInfoLogic logic)
         {
+            UiThread ui = new UiThread();
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(ui);
             logic.Query();
+            SynchronizationContext.SetSynchronizationContext(previous);
             while (logic.IsBusy)
             {
                 await Task.Delay(10);
+            }
+            lock (ui)
+            {
+                Assert.Null(ui.Error);
+            }
+        }
+
+        /// <summary>
+        /// Runs the worker's progress and completion handlers as the UI thread would, and keeps
+        /// what they throw, which would crash the program there.
+        /// </summary>
+        private class UiThread : SynchronizationContext
+        {
+            public Exception Error;
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                lock (this)
+                {
+                    try
+                    {
+                        callback(state);
+                    }
+                    catch (Exception ex)
+                    {
+                        Error = ex;
+                    }
+                }
             }
         }
 
@@ -64,7 +98,7 @@ namespace Lorrolor.PubData.PubCorpInfo.Tests
         }
 
         [Fact]
-        public async Task NonNumberCompanyIdLeavesGrid()
+        public async Task NonNumberOrOversizedCompanyIdLeavesGrid()
         {
             PubCorpInfoLogic logic = NameFiltered();
             await Run(logic);
@@ -74,6 +108,10 @@ namespace Lorrolor.PubData.PubCorpInfo.Tests
             await Run(logic);
             Assert.Same(rows, logic.GridItemsSource);
             Assert.Equal(3, logic.RecordCount);
+
+            logic.CorpId.Value = "99999999999";
+            await Run(logic);
+            Assert.Same(rows, logic.GridItemsSource);
         }
     }
 }

@@ -52,9 +52,10 @@ namespace Lorrolor.PubData.PubCorpInfo
             //插件关闭的时候，释放重量级的业务逻辑对象，不重要的或轻量级的对象可以不处理，以避免重新打开时再重新创建，降低运行效率
             String instanceKey = (String)this.InnerParams[0];
             // The first inner parameter is the key this module's logic was cached under; without
-            // one there is nothing to release.
+            // one there is nothing to release, though the framework still closes the plugin.
             if(String.IsNullOrEmpty(instanceKey))
             {
+                base.OnPluginClosed(e);
                 return;
             }
             // Removing the cached logic lets the heavy object be collected; reopening creates it

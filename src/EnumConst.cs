@@ -21,22 +21,22 @@ namespace Lorrolor.PubData.PubCorpInfo
     {
         [Description("不绑定")]
         [DefaultValue("0")]
-        bd = 0,
+        bbd = 0,
 
         [Description("绑定")]
         [DefaultValue("1")]
-        bbd = 1
+        bd = 1
     }
 
     public enum EnumIsBindIp
     {
         [Description("不绑定")]
         [DefaultValue("0")]
-        bd = 0,
+        bbd = 0,
 
         [Description("绑定")]
         [DefaultValue("1")]
-        bbd = 1
+        bd = 1
     }
 
 }

@@ -425,14 +425,14 @@ namespace Lorrolor.PubData.PubCorpInfo
 
 
                 // 此语句将在后台线程中运行
-                _args.Result = service.GetList(Convert.ToString(this.CorpName.GetValue()),
+                _args.Result = service.GetList(this.CorpName.GetValue(),
                                                validcode,
                                                this.CurrentPageIndex < 1 ? 1 : this.CurrentPageIndex,
                                                this.PageSize,
-                                               String.IsNullOrEmpty(Convert.ToString(CorpNodeId.GetValue())) ? 0 : Convert.ToInt32(CorpNodeId.GetValue()),
-                                               String.IsNullOrEmpty(Convert.ToString(CorpId.GetValue()))?0:Convert.ToInt32(CorpId.GetValue()),
-                                               String.IsNullOrEmpty(Convert.ToString(CorpId.GetValue()))?string.Empty:Convert.ToString(CorpId.GetValue()),
-                                               String.IsNullOrEmpty(Convert.ToString(CorpNodeId.GetValue())) ? string.Empty : Convert.ToString(CorpNodeId.GetValue()));
+                                               String.IsNullOrEmpty(CorpNodeId.GetValue()) ? 0 : Convert.ToInt32(CorpNodeId.GetValue()),
+                                               String.IsNullOrEmpty(CorpId.GetValue())?0:Convert.ToInt32(CorpId.GetValue()),
+                                               String.IsNullOrEmpty(CorpId.GetValue())?string.Empty:CorpId.GetValue(),
+                                               String.IsNullOrEmpty(CorpNodeId.GetValue()) ? string.Empty : CorpNodeId.GetValue());
 
 
 

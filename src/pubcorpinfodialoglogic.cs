@@ -255,7 +255,7 @@ namespace Lorrolor.PubData.PubCorpInfo
                      this.Result = result;
                      if(sender != null)
                      {
-                        ((Window)sender).Close();
+                        sender.Close();
                      }
                 });
             }
@@ -269,7 +269,7 @@ namespace Lorrolor.PubData.PubCorpInfo
                 {
                      if(sender != null)
                      {
-                        ((Window)sender).Close();
+                        sender.Close();
                      }
                 });
             }

@@ -5,7 +5,6 @@ using System.Text;
 using Lorrolor.Common.Core;
 using System.Windows.Input;
 using TORREBEX.WPF.Core;
-using System.Windows;
 using System.Text.RegularExpressions;
 
 namespace Lorrolor.PubData.PubCorpInfo
